@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class BtnKabedonChange : MonoBehaviour {
+
+	private SpriteRenderer MainSpriteRenderer;
+	public Sprite StandbySprite; //"ボタン未押下の画像"  
+	public Sprite HoldSprite;	//"ボタン押下の画像"  
+	// Use this for initialization
+	void Start () {
+		MainSpriteRenderer = this.gameObject.GetComponent<SpriteRenderer>();	//競合回避
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+	//戻るボタン押したら
+	void OnMouseDown() {
+		this.transform.localScale = new Vector2 (0.95f, 0.95f);
+		MainSpriteRenderer.sprite = HoldSprite;
+		
+	}
+	//戻るボタン押したら次のシーンへ
+	void OnMouseUp() {
+		this.transform.localScale = new Vector2 (1.00f, 1.00f);
+		MainSpriteRenderer.sprite = StandbySprite;
+		
+		Application.LoadLevelAsync("AreaSelect");
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DownLoadAssetsBundle {
+    public string url;
+    public string bundle_version;
+}
