@@ -1,0 +1,5 @@
+public enum ShopType {
+	ITEM,
+	ADS,
+	DETAIL_ADS
+}
