@@ -12,7 +12,9 @@ public static class GameServer
 
     public static WebApplication Create(string[] args)
     {
-        var app = WebApplication.CreateBuilder(args).Build();
+        var builder = WebApplication.CreateBuilder(args);
+        builder.Logging.SetMinimumLevel(LogLevel.Warning);
+        var app = builder.Build();
         var data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")));
         var users = new JsonArray();
         var points = new Dictionary<string, int>();

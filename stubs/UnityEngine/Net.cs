@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's WWW, asset bundles and Resources (no Unity here): real HTTP
 // through HttpClient, and assets in the stand-in's plain form: a line `Sprite`, a line
-// `AudioClip <seconds>`, or a prefab, one GameObject a line ("Name: Component(field=value, ...)"),
-// two spaces of indent a level.
+// `AudioClip <seconds>`, or a prefab, one GameObject a line ("Name: Component(field=value, ...)",
+// and the word `inactive` for one that starts hidden), two spaces of indent a level.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -173,6 +173,7 @@ namespace UnityEngine
                 stack.Add(go);
                 foreach (Match m in Regex.Matches(line.Substring(colon + 1), @"(\w+)(?:\(([^)]*)\))?"))
                 {
+                    if (m.Value == "inactive") { go.activeSelf = false; continue; }
                     var type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
                         .First(t => t.Name == m.Groups[1].Value && typeof(Component).IsAssignableFrom(t));
                     var c = type == typeof(Transform) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type);

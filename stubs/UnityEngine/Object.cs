@@ -265,7 +265,6 @@ namespace UnityEngine
             if (parentTransform != null) parentTransform.children.Remove(this);
             parentTransform = newParent;
             if (newParent != null) newParent.children.Add(this);
-            Engine.AwakenTree(gameObject);
         }
 
         public Vector3 position
