@@ -82,9 +82,7 @@ public class MemorialScrollView : MonoBehaviour {
 
         for (var i = 0; i < productsVoices.Length; i++) {
 
-            if (GameConfig.SelectCharaiD > 1) {
-                tmp_products_index = int.Parse(productsVoices[i].product_id ) - (4 * ( GameConfig.SelectCharaiD - 1 ) ) - 1;
-            }
+            tmp_products_index = int.Parse(productsVoices[i].product_id ) - (4 * ( GameConfig.SelectCharaiD - 1 ) ) - 1;
 
             if (product_id.CompareTo(productsVoices[i].product_id) != 0){
 

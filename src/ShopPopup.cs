@@ -46,11 +46,13 @@ public class ShopPopup : MonoBehaviour
 
 
         //イベント登録
+        button01.onClick.RemoveAllListeners ();
         button01.onClick.AddListener (()=>{
             ClickButton01 ();
         }); 
 
         //イベント登録
+        button02.onClick.RemoveAllListeners ();
         button02.GetComponent<Button> ().onClick.AddListener ((() =>{
             ClickButton02 ();
         })); 
@@ -90,6 +92,7 @@ public class ShopPopup : MonoBehaviour
         onAccept01 = callback;
 
         //イベント登録
+        button01.onClick.RemoveAllListeners ();
         button01.onClick.AddListener (()=>{
             ClickButton01 ();
         }); 

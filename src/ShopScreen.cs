@@ -86,7 +86,7 @@ public class ShopScreen : Singleton<ShopScreen>
     }
 
     public void ShowShopItem () {
-
+        type = ShopType.ITEM;
         shopItem.ShowShop ();
         HideAdsHeader ();
         ShowBottom ();

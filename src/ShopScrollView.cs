@@ -58,6 +58,9 @@ public class ShopScrollView :  MonoBehaviour {
 		StartCoroutine("checkDownLoad", 1.0f);
 		GetCurrentPoint ();
 
+		IOSInAppPurchaseManager.instance.OnStoreKitInitComplete += OnStoreKitInitComplete;
+		IOSInAppPurchaseManager.instance.OnTransactionComplete += OnTransactionComplete;
+
 	}
 
 	private static void OnStoreKitInitComplete(ISN_Result result) {
