@@ -163,6 +163,8 @@ namespace UnityEngine
             return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaClass(className + "." + member) : default(T);
         }
 
+        public override string ToString() { return className; }
+
         public void Call(string methodName, params object[] args) { Show(className + "." + methodName, args); }
 
         public T Call<T>(string methodName, params object[] args)

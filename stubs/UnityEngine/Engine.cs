@@ -22,6 +22,7 @@ namespace UnityEngine
         internal static Vector2? guiClick;
         static bool building;
         static string pendingLevel;
+        static GameObject touched;
         static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
 
         // Builds the named scene's objects, as the Unity player loads a scene.
@@ -51,12 +52,8 @@ namespace UnityEngine
         // A touch of the screen, seen by Input in the next frame.
         public static void Tap() { tapFrame = frameCount + 1; }
 
-        // A touch of an object (its collider): OnMouseDown, then OnMouseUp.
-        public static void Touch(GameObject go)
-        {
-            foreach (var c in go.components.ToArray()) Send(c, "OnMouseDown");
-            foreach (var c in go.components.ToArray()) Send(c, "OnMouseUp");
-        }
+        // A touch of an object (its collider): OnMouseDown, then OnMouseUp, in the next frame.
+        public static void Touch(GameObject go) { touched = go; }
 
         // A click at a point of the OnGUI screen, seen by GUI.Button in the next frame.
         public static void Click(float x, float y) { guiClick = new Vector2(x, y); }
@@ -68,6 +65,10 @@ namespace UnityEngine
             var live = Behaviours();
             foreach (var b in live)
                 if (!b.started && b.gameObject.activeInHierarchy) { b.started = true; Send(b, "Start"); }
+            if (touched)
+                foreach (var message in new[] { "OnMouseDown", "OnMouseUp" })
+                    foreach (var c in touched.components.ToArray()) Send(c, message);
+            touched = null;
             foreach (var b in live)
                 if (b && b.gameObject.activeInHierarchy) Send(b, "Update");
             foreach (var r in routines.ToArray())
