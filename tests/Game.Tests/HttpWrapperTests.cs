@@ -22,4 +22,24 @@ public class HttpWrapperTests
         Assert.Contains("GET False", answers);
         Assert.Contains("JSON False", answers);
     }
+
+    [Fact]
+    public void ABundleLoadedInThisRunComesBackAtOnceWithoutACallbackAndAFailedOneIsNotKept()
+    {
+        Host.Start("Empty");
+        var download = new GameObject("Download").AddComponent<AssetBundleDownload>();
+        var calls = new List<bool>();
+        Assert.Null(download.getAssetBundle("/res/assets_v1/thum_8", 1, (ok, www) => calls.Add(ok)));
+        Assert.True(Host.RunUntil(() => calls.Count == 1));
+
+        var bundle = download.getAssetBundle("/res/assets_v1/thum_8", 2, (ok, www) => calls.Add(ok));
+        Assert.Equal("thum_8", bundle.Load("thum_8", typeof(Sprite)).name);
+        Assert.Equal(1f, download.getProgress());
+
+        Assert.Null(download.getAssetBundle("/res/assets_v1/missing", 1, (ok, www) => calls.Add(ok)));
+        Assert.True(Host.RunUntil(() => calls.Count == 2));
+        Assert.Null(download.getAssetBundle("/res/assets_v1/missing", 1, (ok, www) => calls.Add(ok)));
+        Assert.True(Host.RunUntil(() => calls.Count == 3));
+        Assert.Equal(new[] { true, false, false }, calls);
+    }
 }
