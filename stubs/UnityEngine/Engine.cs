@@ -143,18 +143,18 @@ namespace UnityEngine
         }
 
         // Calls a message found by name at any visibility; an exception ends only that call.
-        internal static void Send(Component c, string message, params object[] args)
+        internal static void Send(Component c, string message)
         {
             var key = c.GetType().FullName + "." + message;
             if (!messages.TryGetValue(key, out var method))
             {
                 for (var t = c.GetType(); t != null && method == null; t = t.BaseType)
                     method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(m => m.Name == message && m.GetParameters().Length == args.Length);
+                        .FirstOrDefault(m => m.Name == message && m.GetParameters().Length == 0);
                 messages[key] = method;
             }
             if (method == null) return;
-            try { method.Invoke(c, args.Length == 0 ? null : args); }
+            try { method.Invoke(c, null); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 
