@@ -1,7 +1,6 @@
 // The scenes, as the editor would hold them: the objects the scripts find by name, the fields a
 // scene sets (clips and sprites as blank named placeholders, prefabs from Resources), and the UI
 // buttons wired to what the scene calls. Scenes are not written for the engine: this builds them.
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

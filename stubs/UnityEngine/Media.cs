@@ -86,25 +86,17 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        byte[] pixels;
-        public bool applied { get; private set; }
-
         public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, false) { }
 
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
             this.width = width;
             this.height = height;
-            pixels = new byte[width * height * (format == TextureFormat.RGB24 ? 3 : 4)];
         }
 
-        // Reads the screen into the texture: without a renderer the screen is blank.
-        public void ReadPixels(Rect source, int destX, int destY)
-        {
-            Array.Clear(pixels, 0, pixels.Length);
-            applied = false;
-        }
-
-        public void Apply() { applied = true; }
+        // Without a renderer the screen is blank and there is no GPU to upload to: the picture is
+        // its size alone.
+        public void ReadPixels(Rect source, int destX, int destY) { }
+        public void Apply() { }
     }
 }
