@@ -106,7 +106,8 @@ public class AdsDetailObject : MonoBehaviour
         WWW www = new WWW (url);
         yield return www;
         if (www.error != null) {
-            // On error the icon download is retried straight away with no limit or delay.
+            // On error the icon download is retried after a few seconds.
+            yield return new WaitForSeconds (3f);
             StartCoroutine (LoadIcon (adsData.icon));
         } else {
             iconImg.texture = www.texture;

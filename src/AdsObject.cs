@@ -52,7 +52,8 @@ public class AdsObject : MonoBehaviour
         WWW www = new WWW (url);
         yield return www;
         if (www.error != null) {
-            // A failed download retries at once with no limit.
+            // A failed download retries after a few seconds.
+            yield return new WaitForSeconds (3f);
             StartCoroutine (LoadIcon (adsData.icon));
         } else {
             iconImg.texture = www.texture;

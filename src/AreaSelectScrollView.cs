@@ -175,6 +175,10 @@ public class AreaSelectScrollView : MonoBehaviour {
 				yield return null;
 			}
 		}
+		//ダウンロードするものがない場合
+		if( needAssetBundleCount <= 0 ) {
+			isAssetBundleDownLoad = true;
+		}
 		yield return null;
 	}
 		 

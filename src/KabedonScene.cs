@@ -162,9 +162,18 @@ public class KabedonScene : MonoBehaviour {
     
     //リクエスト完了後
     void OnRequestDidFinished(bool status, WWW www){
+    	if(status == false){
+			ErrorPopUp errorPopUp = new ErrorPopUp();
+			errorPopUp.viewSocketErrorPrefab();
+			return;
+		}
     	// Each voice entry adds one bundle after the picture, keeping the same order as the
     	// playback list.
     	productVoices = JsonMapper.ToObject<TProductVoice[]>(www.text);
+		// A position saved when the list was longer starts again from the first line.
+		if(nowPlayngVoice > productVoices.Length - 1){
+			nowPlayngVoice = 0;
+		}
 
 		for(int i = 0; i < productVoices.Length; i++){
 			DownLoadAssetsBundle downLoadAssetsBundle = new DownLoadAssetsBundle();

@@ -19,7 +19,7 @@ public class Me {
 
 			PlayerPrefs.SetInt("isNotFirstAccess", 1);
 			PlayerPrefs.Save();
-			isNotFirstAccess = 1;
+			isNotFirstAccess = 0;
 
 		}else {
 			uuid = PlayerPrefs.GetString ("uuid");

@@ -174,7 +174,7 @@ public class MemorialScrollView : MonoBehaviour {
         }
 
         var scrollContentRect = this.ScrollContents.GetComponent<RectTransform>();
-        scrollContentRect.sizeDelta = new Vector2 (502, y * numButtons);
+        scrollContentRect.sizeDelta = new Vector2 (502, y);
 
         Destroy(loadingPrefab);
 
@@ -252,10 +252,10 @@ public class MemorialScrollView : MonoBehaviour {
     public void tappedPlayButton (int index) {
 
         Debug.Log( "tappedPlayButton Push! :: " + index );
-        StartCoroutine("voicePlaying" , index);
+        StartCoroutine("voicePlayingAll" , index);
     }
 
-    public IEnumerator voicePlaying( int index ) {
+    public IEnumerator voicePlayingAll( int index ) {
 
         string startProductId = productsVoices[index].product_id;
 
@@ -315,6 +315,7 @@ public class MemorialScrollView : MonoBehaviour {
 
         Debug.Log( "tappedStopButton Push! :: " + index );
         StopCoroutine("voicePlaying");
+        StopCoroutine("voicePlayingAll");
         audioSource.Stop();
     }
 
@@ -482,6 +483,11 @@ public class MemorialScrollView : MonoBehaviour {
                 yield return null;
             }
 
+        }
+
+        //ダウンロードするものがない場合
+        if(needAssetBundleCount <= 0) {
+            isAssetBundleDownLoad = true;
         }
 
         yield return null;

@@ -72,6 +72,12 @@ public class ProfileScene : MonoBehaviour {
 
     public void assetCharaDownLoadCallBack(bool status , WWW www) {
 
+        if (!status) {
+            var e = new ErrorPopUp ();
+            e.viewSocketErrorPrefab();
+            return;
+        }
+
         needAssetBundleCount--;
 
         var sprtite = www.assetBundle.Load(www.assetBundle.mainAsset.name, typeof(Sprite)) as Sprite;
@@ -100,6 +106,12 @@ public class ProfileScene : MonoBehaviour {
 
     public void assetGMenuDownLoadCallBack(bool status , WWW www) {
 
+        if (!status) {
+            var e = new ErrorPopUp ();
+            e.viewSocketErrorPrefab();
+            return;
+        }
+
         needAssetBundleCount--;
 
         var bundle = abd.getAssetBundle("/res/" + GameConfig.AssetBundleDir + "/" + GameConfig.SelectCharaiD + "_GrobalMenu" , 1 , new AssetBundleDownload.OnComplete(assetGMenuDownLoadCallBack));
@@ -118,7 +130,7 @@ public class ProfileScene : MonoBehaviour {
 
         var slider = loadingPrefab.transform.Find("LoadingBar").FindChild("Slider").GetComponent<Slider>();
     
-        while (isDownLoading) {
+        while (needAssetBundleCount > 0) {
 
                     Debug.Log("getProgress::::" + abd.getProgress());
                     loadingPrefab.transform.Find("LoadingBar").FindChild("Slider").GetComponent<Slider>().value = abd.getProgress();

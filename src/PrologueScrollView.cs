@@ -202,6 +202,12 @@ public class PrologueScrollView : MonoBehaviour {
     public void assetBackGroundLoadCallBack (bool status, WWW www)
     {
         Debug.Log("############assetBackGroundLoadCallBack:::::assetBackGroundLoadCallBack");
+        if (status == false) {
+            //エラーが発生しました。アプリを起動しなおしてください。
+            ErrorPopUp popup = new ErrorPopUp ();
+            popup.viewSocketErrorPrefab ();
+            return;
+        }
         needAssetBundleCount--;
         Sprite texture = www.assetBundle.Load (www.assetBundle.mainAsset.name, typeof(Sprite)) as Sprite;
         SpriteRenderer img = GameObject.Find("voice_1_bg").GetComponent<SpriteRenderer>();
@@ -228,8 +234,20 @@ public class PrologueScrollView : MonoBehaviour {
     //OHENJI
     private void OnHttpRequestFinished(bool status, WWW www){
 
+        if (status == false) {
+            //エラーが発生しました。アプリを起動しなおしてください。
+            ErrorPopUp popup = new ErrorPopUp ();
+            popup.viewSocketErrorPrefab ();
+            return;
+        }
+
         // Replaces the whole line array, and only then does Update begin showing text.
         arrayStory = JsonMapper.ToObject<TStory[]>(www.text);
+        // The first line's speaker is shown as nextStory shows the later ones.
+        if (arrayStory.Length > 0 && arrayStory [0].name.Length > 0) {
+            CharaNamePlate.SetActive (true);
+            CharaName.text = arrayStory [0].name;
+        }
         isStoryDownLoad = true;
     }
 

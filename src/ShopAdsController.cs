@@ -83,12 +83,13 @@ public class ShopAdsController : MonoBehaviour
     private void OnHttpRequestFinished(bool status, WWW www){
         Debug.Log ("wwww:::::"+www);
 
-        // On failure the error popup is shown and nothing else changes, so the next page is not
-        // marked as loaded.
+        // On failure the error popup is shown and the page goes back, so the next LoadMore asks for
+        // the same page again.
         if (status == false) {
             //エラーが発生しました。アプリを起動しなおしてください。
             ErrorPopUp popup = new ErrorPopUp ();
             popup.viewSocketErrorPrefab ();
+            currentPage = currentPage - 1;
             
         }else {
             if (www.text != null) {

@@ -350,6 +350,12 @@ public class ShopScrollView :  MonoBehaviour {
 
 			
 		}
+
+		//ダウンロードするものがない場合
+		if(needAssetBundleCount <= 0)
+		{
+			isAssetBundleDownLoad = true;
+		}
 		
 		yield return null;		
 	}

@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Builder;
 using System.Net.Http.Json;
 using System.Text.Json;
 using UnityEngine;
@@ -11,10 +12,22 @@ public static class Host
     static readonly string server = StartServer();
     static readonly HttpClient client = new HttpClient();
     static StringWriter screen = new StringWriter();
+    static readonly List<string> requests = new List<string>();
+    static string[] down = new string[0];
 
+    // The server stand-in, with each request's path noted, and those that name a path set down by
+    // Down answered 503 as a failing server would.
     static string StartServer()
     {
         var app = GameServer.Create(new[] { "--urls", "http://127.0.0.1:0" });
+        app.Use((context, next) =>
+        {
+            var path = context.Request.Path.Value;
+            lock (requests) requests.Add(path);
+            if (!down.Any(path.Contains)) return next();
+            context.Response.StatusCode = 503;
+            return Task.CompletedTask;
+        });
         app.StartAsync().Wait();
         var url = app.Urls.First();
         Environment.SetEnvironmentVariable("http_proxy", url);
@@ -23,12 +36,18 @@ public static class Host
 
     public static string Screen { get { return screen.ToString(); } }
 
+    // Until the next Start, the server fails each request whose path contains one of these.
+    public static void Down(params string[] paths) { down = paths; }
+
+    public static int Requests(string path) { lock (requests) return requests.Count(p => p.Contains(path)); }
+
     // Starts the game at a scene, on a device whose PlayerPrefs hold the given values.
     public static void Start(string scene, params (string key, object value)[] prefs)
     {
         var file = Path.GetTempFileName();
         File.WriteAllText(file, JsonSerializer.Serialize(prefs.ToDictionary(p => p.key, p => p.value)));
         screen = new StringWriter();
+        down = new string[0];
         Console.SetOut(screen);
         Engine.SceneBuilder = Scenes.Build;
         Engine.Start(scene, file);

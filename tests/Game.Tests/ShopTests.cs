@@ -31,6 +31,10 @@ public class ShopTests
         Host.Click("story_3/ListenButton");
         Host.Click("story_3/ListenButton");
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(Host.Screen, "sound voice_3"));
+
+        Host.Start("ShopScene", ("SELECT_CHARA", 3), ("userId", Host.NewUser()));
+        Engine.Run(1);
+        Assert.False(Active("loading2(Clone)"));
     }
 
     [Fact]
@@ -99,14 +103,18 @@ public class ShopTests
     public void OffersListByPagesOpenTheirDetailAndBackGoesDetailListItemsTop()
     {
         var user = OpenShop();
+        Host.Down("ad_2.png");
         Host.Click("Bottom/EventGetPoint");
         Assert.True(Host.RunUntil(() => Active("Grid/10_adsObject")));
         Assert.True(Active("Grid/LoadMore"));
         Assert.Equal(2100f, Host.Find("AdsList/ScrollContents").GetComponent<RectTransform>().sizeDelta.y);
         Assert.Equal("アプリ1 インストー...", Host.Text("01_adsObject/Name"));
         Assert.Equal(("アプリ2", "インストールして起動...", "70pt"), (Host.Text("02_adsObject/Name"), Host.Text("02_adsObject/Achievement"), Host.Text("02_adsObject/Point")));
-        Assert.True(Host.RunUntil(() => Host.Find("01_adsObject/Icon").GetComponent<UnityEngine.UI.RawImage>().texture != null));
-        Assert.Equal(120, Host.Find("01_adsObject/Icon").GetComponent<UnityEngine.UI.RawImage>().texture.width);
+        Assert.True(Host.RunUntil(() => Host.Find("02_adsObject/Icon").GetComponent<UnityEngine.UI.RawImage>().texture != null));
+        Assert.Equal(120, Host.Find("02_adsObject/Icon").GetComponent<UnityEngine.UI.RawImage>().texture.width);
+        var asked = Host.Requests("ad_2.png");
+        Engine.Run(1);
+        Assert.InRange(Host.Requests("ad_2.png") - asked, 0, 10);
 
         Host.Click("Grid/LoadMore");
         Assert.True(Host.RunUntil(() => Active("Grid/12_adsObject")));
@@ -117,6 +125,9 @@ public class ShopTests
         Assert.True(Active("AdsDetailObject(Clone)"));
         Assert.Equal("アプリ3 インストー...", Host.Text("AdsDetailObject(Clone)/Bg/Name"));
         Assert.Equal(600f, Host.Find("AdsDetail/ScrollContents").GetComponent<RectTransform>().sizeDelta.y);
+        asked = Host.Requests("ad_2.png");
+        Engine.Run(1);
+        Assert.InRange(Host.Requests("ad_2.png") - asked, 0, 2);
         Host.Click("AdsDetailObject(Clone)/Bg/Notice/InstallButton");
         Assert.Contains("open URL http://ads.example/install?campaign=3&uid=" + user, Host.Screen);
 

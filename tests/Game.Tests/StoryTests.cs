@@ -7,17 +7,24 @@ public class StoryTests
 {
     static bool Active(string path) { return Host.Find(path) != null; }
 
-    [Fact]
-    public void AreaSelectDownloadsEachButtonWithTheBarThenOpensTheStoryOrTheShop()
+    // Runs frames until done, noting each count the loading bar showed.
+    static HashSet<string> LoadingCounts(Func<bool> done)
     {
-        Host.Start("AreaSelect", ("SELECT_CHARA", 1), ("story_3", 1));
         var counts = new HashSet<string>();
         Assert.True(Host.RunUntil(() =>
         {
             var value = Host.Find("LoadingBar/LoadingValue");
             if (value) counts.Add(value.GetComponent<Text>().text);
-            return Active("Grid/area_4_off(Clone)");
+            return done();
         }));
+        return counts;
+    }
+
+    [Fact]
+    public void AreaSelectDownloadsEachButtonWithTheBarThenOpensTheStoryOrTheShop()
+    {
+        Host.Start("AreaSelect", ("SELECT_CHARA", 1), ("story_3", 1));
+        var counts = LoadingCounts(() => Active("Grid/area_4_off(Clone)"));
         Assert.Contains("(1/4)", counts);
         Assert.Contains("(4/4)", counts);
         Assert.False(Active("loading1(Clone)"));
@@ -33,6 +40,10 @@ public class StoryTests
         Assert.True(Host.RunUntil(() => Active("Grid/area_4_off(Clone)")));
         Host.Click("Grid/area_4_off(Clone)");
         Assert.True(Host.Loaded("ShopScene"));
+
+        Host.Start("AreaSelect", ("SELECT_CHARA", 3));
+        Engine.Run(1);
+        Assert.False(Active("loading2(Clone)"));
     }
 
     [Fact]
@@ -61,6 +72,14 @@ public class StoryTests
         Host.Tap();
         Assert.True(Host.Loaded("KabedonScene"));
         Assert.Equal(0, PlayerPrefs.GetInt("NowWordsId1"));
+
+        Host.Start("PrologueScene", ("SELECT_CHARA", 1), ("selectedProductId1", "2"));
+        Host.Down("voice_2_bg");
+        Assert.True(Host.RunUntil(() => Active("Error(Clone)")));
+
+        Host.Start("PrologueScene", ("SELECT_CHARA", 1));
+        Host.Down("t_story.php");
+        Assert.True(Host.RunUntil(() => Active("Error(Clone)")));
     }
 
     [Fact]
@@ -87,6 +106,15 @@ public class StoryTests
         Host.Tap();
         Assert.Contains("sound v1_1", Host.Screen);
         Assert.Equal(1, PlayerPrefs.GetInt("NowWordsId1"));
+
+        Host.Start("KabedonScene", ("SELECT_CHARA", 1), ("selectedProductId1", "1"), ("NowWordsId1", 5));
+        Assert.True(Host.RunUntil(() => Host.Find("Kabedon/Charactor").GetComponent<SpriteRenderer>().sprite != null));
+        Host.Tap();
+        Assert.Contains("sound v1_1", Host.Screen);
+
+        Host.Start("KabedonScene", ("SELECT_CHARA", 1));
+        Host.Down("t_product_voice.php");
+        Assert.True(Host.RunUntil(() => Active("Error(Clone)")));
     }
 
     [Fact]
@@ -98,6 +126,7 @@ public class StoryTests
         Assert.Equal("雨の日の帰り道", Host.Text("story_2/ItemTitle"));
         Assert.Equal("文化祭の夜", Host.Text("story_4/ItemTitle"));
         Assert.Equal("thum_3", Host.Sprite("story_3/Icon").name);
+        Assert.Equal(4 * 160 + 9 * 90f, Host.Find("MemorialScrollView/ScrollContents").GetComponent<RectTransform>().sizeDelta.y);
         Assert.Equal("ボイス1-1", Host.Text("v1_1/VoicePlay/VoiceTitle"));
         Assert.Equal("？？？？？？", Host.Text("v1_3/VoicePlay/VoiceTitle"));
         Assert.Equal(("purchased", "tweet"), (Host.Sprite("story_1/BuyButton").name, Host.Sprite("story_2/BuyButton").name));
@@ -120,16 +149,24 @@ public class StoryTests
 
         Host.Click("story_3/BuyButton");
         Assert.True(Host.Loaded("ShopScene"));
+
+        Host.Start("MemorialScene", ("SELECT_CHARA", 3));
+        Engine.Run(1);
+        Assert.False(Active("loading2(Clone)"));
     }
 
     [Fact]
     public void TheProfileShowsTheCharactersPictureAndMenu()
     {
         Host.Start("ProfileScene", ("SELECT_CHARA", 2));
-        Assert.True(Host.RunUntil(() => Active("GrobalMenu(Clone)")));
+        Assert.Contains("(1/2)", LoadingCounts(() => Active("GrobalMenu(Clone)")));
         Assert.Equal("2_profile", Host.Find("ToSceneImage").GetComponent<SpriteRenderer>().sprite.name);
         Assert.Equal("menu_2", Host.Sprite("GrobalMenu(Clone)").name);
         Engine.Run(0.1f);
         Assert.False(Active("loading2(Clone)"));
+
+        Host.Start("ProfileScene", ("SELECT_CHARA", 1));
+        Host.Down("1_profile");
+        Assert.True(Host.RunUntil(() => Active("Error(Clone)")));
     }
 }
