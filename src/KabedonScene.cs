@@ -16,18 +16,18 @@ public class KabedonScene : MonoBehaviour {
 	AssetBundleDownload abd;
     GameObject loadingPrefab;
     AudioSource audioSource;
-    Animator tapButtonTapButton;
+    Animator tapButtonAnimator;
     bool isDownLoading;
     
     List<DownLoadAssetsBundle> downLoadAssets;
     
-    int nowPlayngVoice;
+    int nowPlayingVoice;
 	
 	void Start () {
 		//アセットバンドル格納用リスト
 		downLoadAssets = new List<DownLoadAssetsBundle>();
         //ボタン押した時にアニメーションさせるタップボタンのアニメーター
-        tapButtonTapButton = GameObject.Find("TapButton").GetComponent<Animator>();
+        tapButtonAnimator = GameObject.Find("TapButton").GetComponent<Animator>();
         //音を再生するコンポーネント
         audioSource = gameObject.GetComponent<AudioSource>();
         //プレハブのダウンロード状態
@@ -35,7 +35,7 @@ public class KabedonScene : MonoBehaviour {
         //ボイス選択後に表示する商品ID
 		selectedProductId = "1";
         //再生するボイス位置
-        nowPlayngVoice = 0;
+        nowPlayingVoice = 0;
         //選んだ商品IDを保存してるので引っ張ってくる
         if(PlayerPrefs.HasKey("selectedProductId" + GameConfig.SelectCharaiD)){
         	selectedProductId = PlayerPrefs.GetString("selectedProductId" + GameConfig.SelectCharaiD);
@@ -49,9 +49,9 @@ public class KabedonScene : MonoBehaviour {
         Debug.Log("selectedProductId:::::" + selectedProductId);
         
         // The resume position is stored per product, so each product remembers its own next line.
-        nowPlayngVoice = PlayerPrefs.GetInt("NowWordsId" + selectedProductId, 0);
+        nowPlayingVoice = PlayerPrefs.GetInt("NowWordsId" + selectedProductId, 0);
         
-        Debug.Log("nowPlayngVoice:::::" + nowPlayngVoice);
+        Debug.Log("nowPlayingVoice:::::" + nowPlayingVoice);
         
         //ローディング表示
         Loading loading = new Loading();
@@ -72,7 +72,7 @@ public class KabedonScene : MonoBehaviour {
     	
     	// The tap button stays animated only while a line is playing.
     	if(audioSource.isPlaying == false){
-			tapButtonTapButton.SetBool("isTapButton", false);    	
+			tapButtonAnimator.SetBool("isTapButton", false);    	
     	}
     	
 	}
@@ -81,12 +81,12 @@ public class KabedonScene : MonoBehaviour {
 	void playVoice(){
 		// A tap while a line is still playing is ignored, so lines never overlap.
 		if(audioSource.isPlaying == false){
-        	int nowPlayingVoiceBefore = nowPlayngVoice;
-        	Debug.Log("nowPlayngVoice:::" + nowPlayngVoice);
+        	int nowPlayingVoiceBefore = nowPlayingVoice;
+        	Debug.Log("nowPlayingVoice:::" + nowPlayingVoice);
         	
 			//カベドン動く
 			StartCoroutine("Shake");
-			tapButtonTapButton.SetBool("isTapButton", true);    	
+			tapButtonAnimator.SetBool("isTapButton", true);    	
 			
 			//音再生
 			AssetBundle bundle = abd.getAssetBundle("/res/" + GameConfig.VoiceFileDir + "/" + productVoices[nowPlayingVoiceBefore].file_name, int.Parse(productVoices[nowPlayingVoiceBefore].bundle_version),assetDownLoadCallBack);
@@ -103,15 +103,15 @@ public class KabedonScene : MonoBehaviour {
 			
 			// The index advances, then wraps to 0 after the last line. With 5 lines, it goes from
 			// 4 to 0. The second save keeps the wrapped value.
-			nowPlayngVoice++;
+			nowPlayingVoice++;
 			
-			PlayerPrefs.SetInt("NowWordsId" + selectedProductId ,nowPlayngVoice);
+			PlayerPrefs.SetInt("NowWordsId" + selectedProductId ,nowPlayingVoice);
 			
-			if(nowPlayngVoice > productVoices.Length - 1){
-				nowPlayngVoice = 0;
+			if(nowPlayingVoice > productVoices.Length - 1){
+				nowPlayingVoice = 0;
 			}
 			
-			PlayerPrefs.SetInt("NowWordsId" + selectedProductId ,nowPlayngVoice);
+			PlayerPrefs.SetInt("NowWordsId" + selectedProductId ,nowPlayingVoice);
 		}
 	}
 	
@@ -171,8 +171,8 @@ public class KabedonScene : MonoBehaviour {
     	// playback list.
     	productVoices = JsonMapper.ToObject<TProductVoice[]>(www.text);
 		// A position saved when the list was longer starts again from the first line.
-		if(nowPlayngVoice > productVoices.Length - 1){
-			nowPlayngVoice = 0;
+		if(nowPlayingVoice > productVoices.Length - 1){
+			nowPlayingVoice = 0;
 		}
 
 		for(int i = 0; i < productVoices.Length; i++){

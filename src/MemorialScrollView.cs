@@ -396,10 +396,10 @@ public class MemorialScrollView : MonoBehaviour {
         totalNeedAssetBundleCount = products.Length;
 
         for(int i = 0 ; i < products.Length ; i++) {
-            var downLoadAssets = new  DownLoadAssetsBundle ();
-            downLoadAssets.url =  "/res/" + GameConfig.AssetBundleDir + "/" + products[i].thum_image;
-            downLoadAssets.bundle_version = products[i].bundle_version;
-            this.downLoadAssets.Add(downLoadAssets);
+            var downLoadAssetsBundle = new  DownLoadAssetsBundle ();
+            downLoadAssetsBundle.url =  "/res/" + GameConfig.AssetBundleDir + "/" + products[i].thum_image;
+            downLoadAssetsBundle.bundle_version = products[i].bundle_version;
+            this.downLoadAssets.Add(downLoadAssetsBundle);
         }
 
         var config = new Config ();
@@ -433,10 +433,10 @@ public class MemorialScrollView : MonoBehaviour {
 
             if(PlayerPrefs.HasKey(identity_product) || isNotPaid) {
 
-                var downLoadAssets = new DownLoadAssetsBundle();
-                downLoadAssets.url = "/res/" + GameConfig.VoiceFileDir + "/" + productsVoices[i].file_name;
-                downLoadAssets.bundle_version = productsVoices[i].bundle_version;
-                this.downLoadAssets.Add(downLoadAssets);
+                var downLoadAssetsBundle = new DownLoadAssetsBundle();
+                downLoadAssetsBundle.url = "/res/" + GameConfig.VoiceFileDir + "/" + productsVoices[i].file_name;
+                downLoadAssetsBundle.bundle_version = productsVoices[i].bundle_version;
+                this.downLoadAssets.Add(downLoadAssetsBundle);
             }
 
         }

@@ -60,10 +60,10 @@ public class ProfileScene : MonoBehaviour {
 
         if(bundle) {
             needAssetBundleCount--;
-            var sprtite = bundle.Load(bundle.mainAsset.name, typeof(Sprite)) as Sprite;
+            var sprite = bundle.Load(bundle.mainAsset.name, typeof(Sprite)) as Sprite;
                             
             var imageTarget = GameObject.Find("ToSceneImage").GetComponent<SpriteRenderer> ();
-            imageTarget.sprite = sprtite;
+            imageTarget.sprite = sprite;
 
             StartCoroutine("setGMenu", 1f);    
         }
@@ -80,11 +80,11 @@ public class ProfileScene : MonoBehaviour {
 
         needAssetBundleCount--;
 
-        var sprtite = www.assetBundle.Load(www.assetBundle.mainAsset.name, typeof(Sprite)) as Sprite;
+        var sprite = www.assetBundle.Load(www.assetBundle.mainAsset.name, typeof(Sprite)) as Sprite;
         
                 
         var imageTarget = GameObject.Find("ToSceneImage").GetComponent<SpriteRenderer> ();
-        imageTarget.sprite = sprtite;
+        imageTarget.sprite = sprite;
 
         StartCoroutine("setGMenu", 1f);
 

@@ -36,7 +36,7 @@ public class PrologueScrollView : MonoBehaviour {
     private bool isStoryDownLoad;
     private bool isPrintStoryNow;           //1文字ずつ表示しているか
     private int lineNumber;                 //ストーリーのline	
-    private int tmpLinuNumber;              //ストーリーのline
+    private int tmpLineNumber;              //ストーリーのline
     private bool isDownLoading;             //DL中か否か
     private bool isNextScene;               //ストーリー終了に使う			
 
@@ -103,13 +103,13 @@ public class PrologueScrollView : MonoBehaviour {
         abd = GetComponent<AssetBundleDownload> ();
 
         lineNumber = 0;
-        tmpLinuNumber = 0;
+        tmpLineNumber = 0;
         isPrintStoryNow = false;
 
         // Both coroutines are started by name, so the extra argument is passed to a method that
         // takes none.
         StartCoroutine ("setBackGround", 1.0f);
-        StartCoroutine("getStroy", 10.0f);
+        StartCoroutine("getStory", 10.0f);
 
     }
     
@@ -217,7 +217,7 @@ public class PrologueScrollView : MonoBehaviour {
     }
 
     //ストーリーを得る
-    IEnumerator getStroy ()
+    IEnumerator getStory ()
     {
         // Waits two seconds before the request so the HttpWrapper on Controller exists when it is
         // looked up.
@@ -291,15 +291,15 @@ public class PrologueScrollView : MonoBehaviour {
     void nextStory () {
         length = 0;
         isNextStory = false;
-        // The line index is advanced through tmpLinuNumber, and lineNumber always takes its value,
+        // The line index is advanced through tmpLineNumber, and lineNumber always takes its value,
         // so the clamp just before the copy never has any effect.
-        tmpLinuNumber ++;
+        tmpLineNumber ++;
 
         if (lineNumber > arrayStory.Length) {
             lineNumber = arrayStory.Length - 1;
         }
 
-        lineNumber = tmpLinuNumber;
+        lineNumber = tmpLineNumber;
 
 
         // Once the index reaches the end, Update sees lineNumber >= Length and moves to the next

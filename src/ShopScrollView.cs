@@ -74,11 +74,11 @@ public class ShopScrollView :  MonoBehaviour {
 		}
 	}
 	
-	private static void OnTransactionComplete(IOSStoreKitResponse responce) {
-		Debug.Log("OnTransactionComplete: " + responce.productIdentifier);
-		Debug.Log("OnTransactionComplete: state: " + responce.state);
+	private static void OnTransactionComplete(IOSStoreKitResponse response) {
+		Debug.Log("OnTransactionComplete: " + response.productIdentifier);
+		Debug.Log("OnTransactionComplete: state: " + response.state);
 		
-		switch(responce.state) {
+		switch(response.state) {
 		case InAppPurchaseState.Purchased:
 		case InAppPurchaseState.Restored:
 
@@ -88,11 +88,11 @@ public class ShopScrollView :  MonoBehaviour {
 				ShopScrollView shop = (ShopScrollView) obj.GetComponent(typeof (ShopScrollView));
 				if(PlayerPrefs.GetInt("isRestore") == 1)
 				{
-					shop.onRestoreSuccess(responce.productIdentifier);
+					shop.onRestoreSuccess(response.productIdentifier);
 				}
 				else
 				{
-					shop.onPurchaseSuccesss(responce.productIdentifier);
+					shop.onPurchaseSuccesss(response.productIdentifier);
 				}
 			}
 
@@ -101,8 +101,8 @@ public class ShopScrollView :  MonoBehaviour {
 			break;
 		case InAppPurchaseState.Failed:
 			
-			Debug.Log("Transaction failed with error, code: "        +   responce.error.code);
-			Debug.Log("Transaction failed with error, description: " + responce.error.description);
+			Debug.Log("Transaction failed with error, code: "        +   response.error.code);
+			Debug.Log("Transaction failed with error, description: " + response.error.description);
 			break;
 		}
 	}
