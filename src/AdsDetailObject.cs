@@ -75,7 +75,7 @@ public class AdsDetailObject : MonoBehaviour
         noticeTrans.transform.localPosition = pos;
 
 
-        advertisementText.text = adsData.advertisements[0].name.ToString();
+        advertisementText.text = adsData.advertisements[0].name;
         remarkText.text = adsData.detail;
         float preferredHeight = remarkText.preferredHeight;
         var _size = remarkText.rectTransform.sizeDelta;

@@ -112,13 +112,11 @@ public class MemorialScrollView : MonoBehaviour {
                     buyButton.sprite = PurchasedSprite;
 
                     var playButton = buycell.transform.FindChild("PlayButton").GetComponent<Button> ();
-                    var playbtn = playButton.GetComponent<Button>();
                     int _j = i;
-                    playbtn.onClick.AddListener(() => tappedPlayButton(_j));
+                    playButton.onClick.AddListener(() => tappedPlayButton(_j));
 
                     var stopButton = buycell.transform.FindChild("StopButton").GetComponent<Button>();
-                    var stopbtn = stopButton.GetComponent<Button>();
-                    stopbtn.onClick.AddListener(() => tappedStopButton(_j));
+                    stopButton.onClick.AddListener(() => tappedStopButton(_j));
                 }else {
 
                     if (products[tmp_products_index].item_kind.CompareTo("2") == 0 ) {
@@ -155,9 +153,8 @@ public class MemorialScrollView : MonoBehaviour {
                 voiceText.text = productsVoices[i].title;
 
                 var voicePlayButton = cell.transform.FindChild("VoicePlay").GetComponent<Button>();
-                var voicePlay = voicePlayButton.GetComponent<Button>();
                 int _j = i;
-                voicePlay.onClick.AddListener(() => tappedVoicePlayButton(_j , cell));
+                voicePlayButton.onClick.AddListener(() => tappedVoicePlayButton(_j , cell));
             }else {
                 voiceText.text = "？？？？？？";
 
@@ -456,7 +453,7 @@ public class MemorialScrollView : MonoBehaviour {
             var bundle = abd.getAssetBundle(downLoadAssetsBundle.url , int.Parse( downLoadAssetsBundle.bundle_version) , new AssetBundleDownload.OnComplete(assetDownLoadCallBack));
 
             //キャッシュにすでにあった場合、コールバックは飛んでこないのでここ
-            if ((bundle != null)) {
+            if (bundle != null) {
 
                 isDownLoading = false;
 

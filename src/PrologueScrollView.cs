@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -71,7 +70,7 @@ public class PrologueScrollView : MonoBehaviour {
         totalNeedAssetBundleCount = 0;
         needAssetBundleCount = 0;
 
-        selectedProductId = String.Format ("1");    //とりあえず仮置き: Charaによらず1
+        selectedProductId = "1";    //とりあえず仮置き: Charaによらず1
         Debug.Log("selectedProductId::::" + selectedProductId);
 
 

@@ -20,7 +20,7 @@ public class SA_ScreenShotMaker : SAC_Singleton<SA_ScreenShotMaker> {
 		int Height = Screen.height;
 
 		Texture2D tex = new Texture2D(Width, Height, TextureFormat.RGB24, false);
-		tex.ReadPixels(new Rect(0f, 0f, (float)Width, (float)Height), 0, 0);
+		tex.ReadPixels(new Rect(0f, 0f, Width, Height), 0, 0);
 		tex.Apply();
 		if(OnScreenshotReady != null) {
 			OnScreenshotReady(tex);

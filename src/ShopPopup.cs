@@ -53,9 +53,9 @@ public class ShopPopup : MonoBehaviour
 
         //イベント登録
         button02.onClick.RemoveAllListeners ();
-        button02.GetComponent<Button> ().onClick.AddListener ((() =>{
+        button02.onClick.AddListener (()=>{
             ClickButton02 ();
-        })); 
+        }); 
     }
 
     // onAccept01

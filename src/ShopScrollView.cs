@@ -85,7 +85,7 @@ public class ShopScrollView :  MonoBehaviour {
 			GameObject obj = GameObject.Find("ShopScrollView");
 			if(obj != null)
 			{
-				ShopScrollView shop = (ShopScrollView) obj.GetComponent(typeof (ShopScrollView));
+				ShopScrollView shop = obj.GetComponent<ShopScrollView>();
 				if(PlayerPrefs.GetInt("isRestore") == 1)
 				{
 					shop.onRestoreSuccess(response.productIdentifier);
@@ -156,7 +156,7 @@ public class ShopScrollView :  MonoBehaviour {
 			
 			Button listenButton = childObj.transform.FindChild ("ListenButton").GetComponent<Button>(); 
 			int indexNo = i;
-			listenButton.GetComponent<Button>().onClick.AddListener(()=> {
+			listenButton.onClick.AddListener(()=> {
 				OnTapped(indexNo);
 			});
 
@@ -198,7 +198,7 @@ public class ShopScrollView :  MonoBehaviour {
 					buyButtonImage.sprite = PurchaseTwitterSprite;
 					
 					Button buyButton = childObj.transform.FindChild ("BuyButton").GetComponent<Button>();
-					buyButton.GetComponent<Button>().onClick.AddListener(()=> {
+					buyButton.onClick.AddListener(()=> {
 						OnTappedTwitter(indexNo);
 					});
 					
@@ -210,7 +210,7 @@ public class ShopScrollView :  MonoBehaviour {
 				
 					Button buyButton = childObj.transform.FindChild ("BuyButton").GetComponent<Button>(); 
 				
-					buyButton.GetComponent<Button>().onClick.AddListener(()=> {
+					buyButton.onClick.AddListener(()=> {
 						OnTappedBuyButton(indexNo);
 					});
 				
