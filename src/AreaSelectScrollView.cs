@@ -159,8 +159,6 @@ public class AreaSelectScrollView : MonoBehaviour {
 				if( needAssetBundleCount <= 0 ) {
 					isAssetBundleDownLoad = true;
 				}
-			}else{
-				Slider slider = loadingPrefab.transform.Find("LoadingBar").FindChild("Slider").GetComponent<Slider>();
 			}
 			
 			//ダウンロード状況取得

@@ -25,7 +25,7 @@ public class BtnTopMemorial : MonoBehaviour {
 		MainSpriteRenderer.sprite = StandbySprite;
 		
 		Loading loading = new Loading ();
-		GameObject loadingPrefab = loading.viewRandomLoadingPrefab ();
+		loading.viewRandomLoadingPrefab ();
 		
 		Application.LoadLevelAsync("MemorialScene");
 	}

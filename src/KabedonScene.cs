@@ -201,8 +201,6 @@ public class KabedonScene : MonoBehaviour {
 				if(needAssetBundleCount <= 0){
 					isAssetBundleDownLoad = true;
 				}
-			}else{
-				Slider slider = loadingPrefab.transform.Find("LoadingBar").FindChild("Slider").GetComponent<Slider>();
 			}
 			
 			while(isDownLoading == true){

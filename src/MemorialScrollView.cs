@@ -342,7 +342,7 @@ public class MemorialScrollView : MonoBehaviour {
 
         var loading = new Loading();
 
-        var _loadingPrefab = loading.viewRandomLoadingPrefab();
+        loading.viewRandomLoadingPrefab();
         Application.LoadLevelAsync("ShopScene");
                     
     }
@@ -464,11 +464,6 @@ public class MemorialScrollView : MonoBehaviour {
                     isAssetBundleDownLoad = true;
 
                 }
-            }else {
-
-                var slider = loadingPrefab.transform.Find("LoadingBar").FindChild("Slider").GetComponent<Slider>();
-                
-                
             }
 
             while (isDownLoading) {

@@ -128,8 +128,6 @@ public class ProfileScene : MonoBehaviour {
 
     public IEnumerator setLoading() {
 
-        var slider = loadingPrefab.transform.Find("LoadingBar").FindChild("Slider").GetComponent<Slider>();
-    
         while (needAssetBundleCount > 0) {
 
                     Debug.Log("getProgress::::" + abd.getProgress());

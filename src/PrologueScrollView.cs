@@ -180,10 +180,9 @@ public class PrologueScrollView : MonoBehaviour {
     {
 		isDownLoading = true;
 
-        AssetBundleDownload.OnComplete o = new AssetBundleDownload.OnComplete (assetBackGroundLoadCallBack);
         // An already cached bundle is returned at once and the callback is skipped, so both paths
         // below must apply the sprite and remove the loading popup.
-        AssetBundle ab = abd.getAssetBundle ("/res/" + GameConfig.AssetBundleDir + "/voice_" + selectedProductId + "_bg", 1, o);
+        AssetBundle ab = abd.getAssetBundle ("/res/" + GameConfig.AssetBundleDir + "/voice_" + selectedProductId + "_bg", 1, new AssetBundleDownload.OnComplete (assetBackGroundLoadCallBack));
 
         if (ab) {
             isDownLoading = false;
@@ -222,7 +221,6 @@ public class PrologueScrollView : MonoBehaviour {
         // looked up.
         yield return new WaitForSeconds (2.0f);
 		Debug.Log("selectedProductId:::" + selectedProductId);
-        WWWForm form = new WWWForm ();
 
         Config config = new Config ();
         httpWrapper = GameObject.Find ("Controller").GetComponent<HttpWrapper> ();

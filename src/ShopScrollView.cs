@@ -127,7 +127,6 @@ public class ShopScrollView :  MonoBehaviour {
 			childObj.name = products [i].identity_product;
 			
 			//サムネイル代入
-			AssetBundleDownload abd = GetComponent<AssetBundleDownload> ();
 			AssetBundle bundle = abd.getAssetBundle ("/res/assets_v1/"+products [i].thum_image, 1, new AssetBundleDownload.OnComplete (setThumImageCallBack));
 			Sprite icon = bundle.Load (bundle.mainAsset.name, typeof(Sprite)) as Sprite;
 			Image ic = childObj.transform.FindChild ("Icon").GetComponent<Image>(); 
@@ -325,11 +324,6 @@ public class ShopScrollView :  MonoBehaviour {
 				{
 					isAssetBundleDownLoad = true;
 				}
-			}
-			else
-			{
-				
-				Slider slider = loadingPrefab.transform.Find ("LoadingBar").FindChild ("Slider").GetComponent<Slider> ();
 			}
 
 			while(isDownLoading)

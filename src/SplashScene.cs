@@ -37,8 +37,7 @@ public class SplashScene : MonoBehaviour {
 		PlayerPrefs.SetInt ("start_voice", 1);
 
 
-		Guid obj1 = Guid.NewGuid();
-		string id=obj1.ToString();
+		string id=Guid.NewGuid().ToString();
 
 		Debug.Log ("UUID :: " + id);
 
