@@ -126,7 +126,7 @@ public class AreaSelectScrollView : MonoBehaviour {
 				onOff="_on";
 			}
 			DownLoadAssetsBundle daa = new DownLoadAssetsBundle();
-			daa.url  = "/res/assets_v1/"+ products [i].thum_image_big+onOff;
+			daa.url  = "/res/"+GameConfig.AssetBundleDir+"/"+ products [i].thum_image_big+onOff;
 			daa.bundle_version = products [i].bundle_version;
 			downLoadAssets.Add(daa);
 		}

@@ -127,7 +127,7 @@ public class ShopScrollView :  MonoBehaviour {
 			childObj.name = products [i].identity_product;
 			
 			//サムネイル代入
-			AssetBundle bundle = abd.getAssetBundle ("/res/assets_v1/"+products [i].thum_image, 1, new AssetBundleDownload.OnComplete (setThumImageCallBack));
+			AssetBundle bundle = abd.getAssetBundle ("/res/"+GameConfig.AssetBundleDir+"/"+products [i].thum_image, 1, new AssetBundleDownload.OnComplete (setThumImageCallBack));
 			Sprite icon = bundle.Load (bundle.mainAsset.name, typeof(Sprite)) as Sprite;
 			Image ic = childObj.transform.FindChild ("Icon").GetComponent<Image>(); 
 			ic.sprite = icon;
